@@ -1,0 +1,6 @@
+<%@ Page Inherits="System.Web.Mvc.ViewPage" %>
+<html>
+<body>
+    <p>Access denied.</p>
+</body>
+</html>
