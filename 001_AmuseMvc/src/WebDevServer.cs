@@ -114,7 +114,16 @@ namespace AmuseMvc
 
             // The request id goes into the query string so the result can later be fetched under
             // that same id; the page opens in the default browser, not through this process.
-            Process.Start(LocalHostUrl + "/" + controllerName + "/" + controllerAction + "/?AmuseId=" + requestId);
+            string url = LocalHostUrl + "/" + controllerName + "/" + controllerAction + "/?AmuseId=" + requestId;
+            // Mono's Process.Start of a URL never starts xdg-open, so on Unix the URL is handed to xdg-open.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                Process.Start("xdg-open", url);
+            }
+            else
+            {
+                Process.Start(url);
+            }
             return requestId;
         }
 
