@@ -49,6 +49,9 @@ namespace AmuseMvc.Tests
                 byte[] answer = client.UploadValues(action, new NameValueCollection { { "UserName", "amuse" }, { "Password", "mvc" } });
                 Assert.Contains("You can close this window", Encoding.UTF8.GetString(answer));
 
+                client.UploadValues("/Authentication/ValidateUser", new NameValueCollection { { "UserName", "bob" }, { "Password", "secret" } });
+                Assert.Equal("", client.DownloadString("/.amusemvc"));
+
                 var model = (AuthenticationViewModel)server.GetViewModel(typeof(AuthenticationViewModel), id);
                 Assert.Equal("amuse", model.UserName);
                 Assert.Equal("mvc", model.Password);

@@ -13,7 +13,8 @@ namespace AmuseMvcWeb {
                 
                 string requestId = filterContext.RequestContext.HttpContext.Request.QueryString["AmuseId"];
 
-                filterContext.HttpContext.Application[requestId + ".amusemvc"] = item; 
+                if (!string.IsNullOrEmpty(requestId))
+                    filterContext.HttpContext.Application[requestId + ".amusemvc"] = item; 
 
                 if (filterContext.HttpContext.Request.HttpMethod.ToLower() == "post") { 
                     filterContext.HttpContext.Response.Write("You can close this window and continue at Enterprise Architect - Amuse. <!-- your requestId was " + HttpUtility.HtmlEncode(requestId) + "-->");

@@ -16,6 +16,7 @@ namespace AmuseMvcWeb {
             if (o == null) return;
             XmlSerializer serializer = new XmlSerializer(o.GetType()); 
             serializer.Serialize(context.Response.OutputStream, o); 
+            context.Application.Remove(id);
         }
     } 
 }
