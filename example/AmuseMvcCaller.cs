@@ -14,7 +14,7 @@ namespace AmuseMvcCaller
         public static void Main()
         {
             string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../.."));
-            var server = new WebDevServer(Path.Combine(root, "003_AmuseMvcExample"), 1162,
+            var server = new WebDevServer(Path.Combine(root, "AmuseMvcExample"), 1162,
                                           Path.Combine(root, "stubs/WebDevServer/bin/WebDev.WebServer.exe"));
             server.Start();
             var model = (AuthenticationViewModel)server.GetViewModelFromAction("Authentication", "ValidateUser",

@@ -21,7 +21,7 @@ namespace AmuseMvc.Tests
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
-            var server = new WebDevServer(Path.Combine(root, "003_AmuseMvcExample"), port,
+            var server = new WebDevServer(Path.Combine(root, "AmuseMvcExample"), port,
                                           Path.Combine(root, "stubs/WebDevServer/bin/WebDev.WebServer.exe"));
             server.Start();
             try
